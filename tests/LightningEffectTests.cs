@@ -153,6 +153,26 @@ public class LightningEffectTests {
 	}
 
 	[Fact]
+	public void TreedTwoDSpreadingStaysFiniteWhenLineZeroIsABranch() {
+		LightningEffect effect = Scene(new Vector3(0, 0, 0), new Vector3(10, 0, 0));
+		effect.ThreeD = false;
+		effect.FullBranchIsMain = false;
+		effect.BranchesSpreading = true;
+		effect.TreedBranches = true;
+		effect.BranchSpreadRadius = 2;
+		effect.BranchShortening = 0.7f;
+		effect.Start();
+		for (int frame = 0; frame < 50; frame++) {
+			Frame(effect, 0.02f);
+			foreach (LineRenderer line in Bolt(effect)) {
+				Assert.InRange(line.positionCount, 3, 100);
+				for (int i = 0; i < line.positionCount; i++)
+					Assert.True(float.IsFinite(line.GetPosition(i).x) && float.IsFinite(line.GetPosition(i).y));
+			}
+		}
+	}
+
+	[Fact]
 	public void AddTargetTurnsTheNextRedrawToTheNewTarget() {
 		LightningEffect effect = Scene(new Vector3(0, 0, 0), new Vector3(10, 0, 0));
 		effect.Start();

@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine's vectors, Random and Time, not Unity's code:
+// A plain stand-in for the Unity engine's vectors, Mathf, Random and Time, not Unity's code:
 // only what the scripts call, and what the example and tests read back.
 using System;
 
@@ -54,6 +54,12 @@ public struct Vector3 {
 	public static float Distance(Vector3 a, Vector3 b) {
 		Vector3 d = a - b;
 		return (float) Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
+	}
+}
+
+public static class Mathf {
+	public static int Max(int a, int b) {
+		return a > b ? a : b;
 	}
 }
 

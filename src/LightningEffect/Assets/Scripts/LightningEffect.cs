@@ -144,7 +144,7 @@ void CreateBranchedLightning(){
 			}
 			
 			if(TreedBranches)
-				numberOfPoints = (Vector3.Distance(startPos,EndPos)/lightningStepSize) * BranchShortening/i;//branches are shorter
+				numberOfPoints = (Vector3.Distance(startPos,EndPos)/lightningStepSize) * BranchShortening/Mathf.Max(i, 1);//branches are shorter
 			else
 				numberOfPoints = (Vector3.Distance(startPos,EndPos)/lightningStepSize) * BranchShortening;//branches are shorter
 			if(Glow)
@@ -226,11 +226,11 @@ void CreateBranchedLightning(){
 			EndPos2 += (Vector2) Random.insideUnitSphere * BranchSpreadRadius;
 			}
 			else{
-			EndPos2 = lastKnownTargetPos + (Vector2) Random.insideUnitSphere * BranchSpreadRadius/i;//ignores last branch
+			EndPos2 = lastKnownTargetPos + (Vector2) Random.insideUnitSphere * BranchSpreadRadius/Mathf.Max(i, 1);//ignores last branch
 			}
 			
 			if(TreedBranches)
-				numberOfPoints2 = (Vector2.Distance(startPos2,EndPos2)/lightningStepSize) * BranchShortening/i;//branches are shorter
+				numberOfPoints2 = (Vector2.Distance(startPos2,EndPos2)/lightningStepSize) * BranchShortening/Mathf.Max(i, 1);//branches are shorter
 			else
 				numberOfPoints2 = (Vector3.Distance(startPos2,EndPos2)/lightningStepSize) * BranchShortening;//branches are shorter
 			if(Glow)
