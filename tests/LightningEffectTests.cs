@@ -36,20 +36,22 @@ public class LightningEffectTests {
 		return (LineRenderer) obj.GetComponent(typeof(LineRenderer));
 	}
 
+	static List<LineRenderer> Children(Transform parent, string name) {
+		List<LineRenderer> lines = new List<LineRenderer>();
+		for (int i = 0; i < parent.childCount; i++)
+			if (parent.GetChild(i).gameObject.name == name)
+				lines.Add(Line(parent.GetChild(i).gameObject));
+		return lines;
+	}
+
 	static List<LineRenderer> Bolt(LightningEffect effect) {
-		List<LineRenderer> lines = new List<LineRenderer> { Line(effect.gameObject) };
-		for (int i = 0; i < effect.transform.childCount; i++)
-			if (effect.transform.GetChild(i).gameObject.name == "lightning branch")
-				lines.Add(Line(effect.transform.GetChild(i).gameObject));
+		List<LineRenderer> lines = Children(effect.transform, "lightning branch");
+		lines.Insert(0, Line(effect.gameObject));
 		return lines;
 	}
 
 	static LineRenderer Glow(LineRenderer line) {
-		Transform parent = line.transform;
-		for (int i = 0; i < parent.childCount; i++)
-			if (parent.GetChild(i).gameObject.name == "lightning branch Glow")
-				return Line(parent.GetChild(i).gameObject);
-		return null;
+		return Assert.Single(Children(line.transform, "lightning branch Glow"));
 	}
 
 	static bool Near(Vector3 a, Vector3 b) {
