@@ -117,6 +117,14 @@ public class LightningEffectTests {
 				Assert.Equal(line.GetPosition(i), glow.GetPosition(i));
 		}
 
+		effect.branchPotential = 0;// no branch points: each line is turned off, and its glow with it
+		foreach (bool threeD in new[] { true, false }) {
+			effect.ThreeD = threeD;
+			Frame(effect, 0.02f);
+			foreach (LineRenderer line in Bolt(effect))
+				Assert.False(line.enabled || Glow(line).enabled);
+		}
+
 		effect.Glow = false;
 		Frame(effect, 0.02f);
 		foreach (LineRenderer line in Bolt(effect))

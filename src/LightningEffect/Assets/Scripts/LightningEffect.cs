@@ -199,6 +199,8 @@ void CreateBranchedLightning(){
 		
 		else{ //no more branch points, don't draw line for now
 			((LineRenderer) LightningObject.GetComponent(typeof(LineRenderer))).enabled = false;
+			if(Glow)
+				((LineRenderer) GlowLightningObject.GetComponent(typeof(LineRenderer))).enabled = false;
 				}
 		
 		}
@@ -285,6 +287,8 @@ void CreateBranchedLightning(){
 		}
 		else{
 			((LineRenderer) LightningObject.GetComponent(typeof(LineRenderer))).enabled = false;//no more branch points, don't draw line for now
+			if(Glow)
+			((LineRenderer) GlowLightningObject.GetComponent(typeof(LineRenderer))).enabled = false;
 		}	
 		}	
 	}
