@@ -108,7 +108,6 @@ if(!Glow && glowArray.length > 0){
 	}
 }
 void CreateBranchedLightning(){
-	bool thre = true;
 	
 	
 	 //chooses a branch to leave pure if covering additionally in another line is needed
@@ -118,7 +117,7 @@ void CreateBranchedLightning(){
 		mainBranch = Random.Range(0, renderArray.length);
 	
 	
-	if(ThreeD == thre){
+	if(ThreeD){
 	
 	Vector3 startPos = transform.position;
 	float numberOfPoints = Vector3.Distance(startPos,lastKnownTargetPosThree);
