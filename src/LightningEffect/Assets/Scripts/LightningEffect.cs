@@ -59,12 +59,12 @@ public void Start(){
 	if(Glow){
 		for(int i = 0; i < renderArray.Count; i++){
 			GameObject prevObj = (GameObject) renderArray[i];
-			GameObject newObj2 = (GameObject) Instantiate(lineRenderTemp);
-			newObj2.transform.parent = prevObj.transform;// for parent updating / deletion
-			newObj2.name = "lightning branch Glow";
-			newObj2.AddComponent(typeof(LineRenderer));
-			((LineRenderer) newObj2.GetComponent(typeof(LineRenderer))).material = glowMaterial;
-			glowArray.push(newObj2);
+			GameObject newGlowObj = (GameObject) Instantiate(lineRenderTemp);
+			newGlowObj.transform.parent = prevObj.transform;// for parent updating / deletion
+			newGlowObj.name = "lightning branch Glow";
+			newGlowObj.AddComponent(typeof(LineRenderer));
+			((LineRenderer) newGlowObj.GetComponent(typeof(LineRenderer))).material = glowMaterial;
+			glowArray.push(newGlowObj);
 		}
 	}
 	
@@ -161,8 +161,8 @@ void CreateBranchedLightning(){
 				}
 			
 			if(!FullBranchIsMain && i > 0){
-			GameObject LightningObject2 = (GameObject) renderArray[i - 1];
-			((LineRenderer) LightningObject2.GetComponent(typeof(LineRenderer))).SetWidth(lightningSizeStartBranch,lightningSizeStartMain);
+			GameObject PreviousLightningObject = (GameObject) renderArray[i - 1];
+			((LineRenderer) PreviousLightningObject.GetComponent(typeof(LineRenderer))).SetWidth(lightningSizeStartBranch,lightningSizeStartMain);
 			}
 			
 			if(Glow)
@@ -249,8 +249,8 @@ void CreateBranchedLightning(){
 				}
 			
 			if(!FullBranchIsMain && i > 0){
-			GameObject LightningObject2 = (GameObject) renderArray[i - 1];
-			((LineRenderer) LightningObject2.GetComponent(typeof(LineRenderer))).SetWidth(lightningSizeStartBranch,lightningSizeStartMain);
+			GameObject PreviousLightningObject = (GameObject) renderArray[i - 1];
+			((LineRenderer) PreviousLightningObject.GetComponent(typeof(LineRenderer))).SetWidth(lightningSizeStartBranch,lightningSizeStartMain);
 			}
 			
 			if(Glow)
